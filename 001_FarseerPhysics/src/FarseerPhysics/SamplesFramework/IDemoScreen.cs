@@ -1,0 +1,11 @@
+/*
+ * Contract for screens that return a title string and a details string.
+ */
+namespace FarseerPhysics.SamplesFramework
+{
+    public interface IDemoScreen
+    {
+        string GetTitle();
+        string GetDetails();
+    }
+}
