@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using WwiseSharp;
-using WwiseSharp.Sample;
 
 public class Serpent
 {
@@ -114,7 +113,7 @@ public class Serpent
 	{
 		//Récupération du son du serpent
 		e = en;
-		g = e.RegisterGameObject((ulong)1, "Serpent");
+		g = e.RegisterGameObject((uint)1, "Serpent");
 		listenerSPT = new WwiseSharpListenerPosition();
 
 		centre = nbsegments / 2 - 1;
@@ -158,8 +157,8 @@ public class Serpent
 		// Création des Formes des Les Têtes 
 
 		Loader _loader = new Loader(contentManager, Vector2.Zero);
-		iteteD = new Tete(_world, _loader, "tete_droite", (e.RegisterGameObject((ulong)3, "GOteteD")));
-		iteteG = new Tete(_world, _loader, "tete_gauche", (e.RegisterGameObject((ulong)4, "GOteteG")));
+		iteteD = new Tete(_world, _loader, "tete_droite", (e.RegisterGameObject((uint)3, "GOteteD")));
+		iteteG = new Tete(_world, _loader, "tete_gauche", (e.RegisterGameObject((uint)4, "GOteteG")));
 
 		iteteD.SetId("iteteD");
 		iteteG.SetId("iteteG");

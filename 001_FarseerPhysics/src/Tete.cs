@@ -8,6 +8,7 @@
  * frames, and the Draw methods render the sprite either in world space or as a fixed screen icon.
  */
 using System.Linq;
+using FarseerPhysics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FarseerPhysics.Factories;

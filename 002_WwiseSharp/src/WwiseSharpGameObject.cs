@@ -77,6 +77,11 @@ namespace WwiseSharp
             WwiseWrapper.WwiseEngineNativeWrapper.WwiseEngineSetSwitchById(this.engine, switchGroupId, switchId, this.objectId);
         }
 
+        public void SetSinglePosition(WwiseSharpSoundPosition position)
+        {
+            WwiseWrapper.WwiseEngineNativeWrapper.WwiseEngineSetPosition(this.engine, this.objectId, position.Xposition, position.Yposition, position.Zposition);
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)

@@ -63,7 +63,7 @@ namespace FarseerPhysics
             }
 
             List<string> l = new List<string>();
-            string[] allFilePath = Directory.GetFiles("Content\\Animation\\" + nameAnimation);
+            string[] allFilePath = Directory.GetFiles(Path.Combine("Content", "Animation", nameAnimation));
             foreach (string s in allFilePath)
             {
                 l.Add(s);
@@ -75,10 +75,10 @@ namespace FarseerPhysics
             int i = 0;
             foreach (string s in allFilePath)
             {
-                // Splits a path such as Content\Animation\name\file.ext and keeps
-                // Animation\name\file, the asset name relative to the content root without its
-                // extension. This requires nameAnimation to be a single folder name with no dot.
-                string[] split = s.Split('\\', '.');
+                // Splits a path such as Content/Animation/name/file.ext, with either separator,
+                // and keeps Animation\name\file, the asset name relative to the content root
+                // without its extension. This requires nameAnimation to be a single folder name with no dot.
+                string[] split = s.Split('\\', '/', '.');
 
                 string pathToAdd = split[1] + "\\" + split[2] + "\\" + split[3];
                 toLoad[i] = pathToAdd;

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework;
 using FarseerPhysics.SamplesFramework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using FarseerPhysics.Controllers;
 using FarseerPhysics.Factories;
 using WwiseSharp;
 

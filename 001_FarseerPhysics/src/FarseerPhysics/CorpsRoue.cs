@@ -3,7 +3,6 @@
  * kinematic, so forces never move it and density has no effect on its motion.
  */
 using FarseerPhysics.Dynamics;
-using FarseerPhysics.DebugViews;
 using FarseerPhysics.Common.Decomposition;
 using FarseerPhysics.Factories;
 

@@ -700,7 +700,7 @@ namespace FarseerPhysics
                                 {
                                 Bouton b = new Bouton(_world, itemTexture.Origin.X * 2 * itemTexture.Scale.X / 64, itemTexture.Origin.Y * 2 * itemTexture.Scale.Y / 64, ToSimUnits(itemTexture.Position),_plateformeActivable, this._GOenv);
 
-                                GameObject go = new GameObject(sub[1], b.GetBody().Position*64, itemTexture.Scale, itemTexture.Rotation, loader, itemTexture.timeAnimation, b.GetBody(), true, data.Layers[layerAct].ScrollSpeed);
+                                GameObject go = new GameObject(sub[1], b.GetBody().Position*64, itemTexture.Scale, itemTexture.Rotation, loader, itemTexture.timeAnimation, b.GetBody(), true, data.Layers[layerAct].ScrollSpeed, itemTexture.isLooped);
                                 b.SetGameObject(go);
                                 _gameObjectManager.AddGameObject(go, 10-layerAct);
                                 });
@@ -805,7 +805,6 @@ namespace FarseerPhysics
             {
                 Exiting = true;
                 t.Interrupt();
-                t.Abort();
                 t.Join();
                
             }

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
-using FarseerPhysics.DebugView;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.SamplesFramework;
@@ -36,6 +35,8 @@ namespace FarseerPhysics.SamplesFramework
             _graphics = new GraphicsDeviceManager(this);
             //On paramètre notre jeu afin d'activer le multisampling, qui sert à gérer l'aliasing
             _graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples, more than drivers such as Mesa's offer: 4 is asked instead.
+            _graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             _graphics.PreferredBackBufferWidth = 1280;
             _graphics.PreferredBackBufferHeight = 720;
             // Sets 24 display units per simulation unit; Tete.Draw multiplies by 64 × 0.375 = 24
