@@ -5,10 +5,12 @@ using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using FarseerPhysics;
+using FarseerPhysics.Dynamics;
 using FarseerPhysics.SamplesFramework;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using WwiseWrapper;
 using Xunit;
 
 namespace Serpentes.Tests;
@@ -40,7 +42,48 @@ public sealed class GameFixture : IDisposable
         Until(() => Screen != null);
         StartupFrame = Do(Capture);
         Until(() => Level != null && Level.IsReady, 120);
+        PlayOpening();
     }
+
+    /// <summary>Frames of the explicative image seen before each press, and whether play began.</summary>
+    public List<int> ImageFrames { get; } = new();
+    public bool CenterHeldBeforeAltar { get; private set; }
+
+    private void PlayOpening()
+    {
+        var interfaceManager = Get<InterfaceManager>(Screen, "_interfaceManager");
+        var image = Get<Animation>(interfaceManager, "_explicativeImage");
+        ImageFrames.Add(Do(() => Get<int>(image, "_currentTexture")));
+        PlugController();
+        Press(Keys.Enter);
+        ImageFrames.Add(Do(() => Get<int>(image, "_currentTexture")));
+        Button(0, true);
+        Frames(3);
+        Button(0, false);
+        Until(() => interfaceManager.HasPassedTheExplicativeImage() && Snake.CanMove());
+        // The altar: the snake's centre is held until both heads touch the altar's sensors.
+        var altar = Get<AutelTuto>(Level, "_autelTuto");
+        CenterHeldBeforeAltar = Do(() => Snake.GetListSeg()[Snake.GetListSeg().Count / 2].BodyType == BodyType.Static);
+        Do(() =>
+        {
+            Snake.GetTeteG().Position = Get<Body>(altar, "_bodyLeft").Position;
+            Snake.GetTeteD().Position = Get<Body>(altar, "_bodyRight").Position;
+        });
+        Until(() => Get<bool>(altar, "_autelFini"));
+    }
+
+    /// <summary>What the Wwise stand-in was told by the game's engine.</summary>
+    internal unsafe WwiseEngineRecord Wwise =>
+        WwiseEngineNativeWrapper.Engines[((WwiseEngine*)Pointer.Unbox(Get<object>(Get<WwiseSharp.WwiseSharpEngine>(Screen, "e"), "akengine")))->Id];
+
+    internal bool Posted(uint gameObject, string name)
+    {
+        lock (WwiseEngineNativeWrapper.Engines)
+            return Wwise.Events.Contains((gameObject, name));
+    }
+
+    internal IEnumerable<Body> Bodies =>
+        Get<nkast.Aether.Physics2D.Dynamics.World>(Screen.World, "W").BodyList.Select(b => b.Tag).OfType<Body>();
 
     internal SimpleDemo8 Screen => Get<SimpleDemo8>(Game, "simple8");
     internal FarseerPhysics.Level Level => Screen == null ? null : Get<FarseerPhysics.Level>(Screen, "level");
@@ -189,6 +232,13 @@ public sealed class GameFixture : IDisposable
     [DllImport(Sdl)] private static extern IntPtr SDL_JoystickOpen(int index);
     [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
     [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+}
+
+/// <summary>Runs a class's tests in the order of their names, as a playthrough goes.</summary>
+public class ByName : Xunit.Sdk.ITestCaseOrderer
+{
+    public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : Xunit.Abstractions.ITestCase =>
+        testCases.OrderBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
 }
 
 [CollectionDefinition("Game")]
