@@ -17,7 +17,7 @@ namespace FarseerPhysics.Dynamics
     public class World
     {
         internal readonly A.World W;
-        private readonly List<object> _pending = new List<object>();
+        private readonly List<Action> _pending = new List<Action>();
 
         public World(Vector2 gravity) { W = new A.World(gravity); }
 
@@ -26,7 +26,7 @@ namespace FarseerPhysics.Dynamics
         public void Step(float dt)
         {
             W.Step(dt);
-            foreach (object o in _pending) Remove(o);
+            foreach (Action a in _pending) a();
             _pending.Clear();
         }
 
@@ -34,13 +34,18 @@ namespace FarseerPhysics.Dynamics
 
         public void RemoveJoint(Joint joint) => Remove(joint.J);
 
-        // Removals asked for during a step are carried out once it ends; removing twice does nothing.
-        internal void Remove(object o)
+        // Changes asked for during a step (removals, body types) are carried out once it ends.
+        internal void Later(Action a)
         {
-            if (W.IsLocked) _pending.Add(o);
-            else if (o is A.Body b) { if (b.World == W) W.Remove(b); }
-            else if (o is A.Joints.Joint j && j.World == W) W.Remove(j);
+            if (W.IsLocked) _pending.Add(a); else a();
         }
+
+        // Removing twice does nothing.
+        internal void Remove(object o) => Later(() =>
+        {
+            if (o is A.Body b) { if (b.World == W) W.Remove(b); }
+            else if (o is A.Joints.Joint j && j.World == W) W.Remove(j);
+        });
     }
 
     public class Body : IDisposable
@@ -68,7 +73,7 @@ namespace FarseerPhysics.Dynamics
         public Vector2 LinearVelocity { get => B.LinearVelocity; set => B.LinearVelocity = value; }
         public float AngularVelocity { get => B.AngularVelocity; set => B.AngularVelocity = value; }
         public float Mass => B.Mass;
-        public BodyType BodyType { get => (BodyType)B.BodyType; set => B.BodyType = (A.BodyType)value; }
+        public BodyType BodyType { get => (BodyType)B.BodyType; set => _world.Later(() => B.BodyType = (A.BodyType)value); }
         public bool IsStatic { get => BodyType == BodyType.Static; set => BodyType = value ? BodyType.Static : BodyType.Dynamic; }
         public bool IsSensor { set { foreach (A.Fixture f in B.FixtureList) f.IsSensor = value; } }
         public float Friction { get => B.FixtureList[0].Friction; set { foreach (A.Fixture f in B.FixtureList) f.Friction = value; } }

@@ -72,6 +72,16 @@ public sealed class GameFixture : IDisposable
         Until(() => Get<bool>(altar, "_autelFini"));
     }
 
+    /// <summary>Moves the snake as the respawn code does (pixels) and lets it settle.</summary>
+    public void Place(float x, float y)
+    {
+        Do(() => Snake.SetPosition(new Vector2(x, y) / 64));
+        Seconds(1);
+    }
+
+    /// <summary>The snake's centre, in pixels.</summary>
+    public Vector2 Centre => Do(() => Snake.GetCenterPosition());
+
     /// <summary>What the Wwise stand-in was told by the game's engine.</summary>
     internal unsafe WwiseEngineRecord Wwise =>
         WwiseEngineNativeWrapper.Engines[((WwiseEngine*)Pointer.Unbox(Get<object>(Get<WwiseSharp.WwiseSharpEngine>(Screen, "e"), "akengine")))->Id];
@@ -80,6 +90,13 @@ public sealed class GameFixture : IDisposable
     {
         lock (WwiseEngineNativeWrapper.Engines)
             return Wwise.Events.Contains((gameObject, name));
+    }
+
+    /// <summary>Whether the stand-in printed this line (without its "Wwise: " prefix).</summary>
+    internal bool Told(string line)
+    {
+        lock (WwiseEngineNativeWrapper.Engines)
+            return Wwise.Lines.Contains(line);
     }
 
     internal IEnumerable<Body> Bodies =>
@@ -127,6 +144,8 @@ public sealed class GameFixture : IDisposable
 
     public T Do<T>(Func<T> action)
     {
+        if (Thread.CurrentThread == _thread)
+            return action();
         T result = default;
         Until(() => { result = action(); return true; });
         return result;
@@ -164,12 +183,17 @@ public sealed class GameFixture : IDisposable
             if (_joystick == IntPtr.Zero)
                 _joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
         });
+        Trigger(4, false);
+        Trigger(5, false);
         Until(() => GamePad.GetState(PlayerIndex.One).IsConnected);
     }
 
-    /// <summary>Axes: 0, 1 left stick, 2, 3 right stick (y down), 4, 5 triggers; values -1 to 1.</summary>
+    /// <summary>Axes: 0, 1 left stick, 2, 3 right stick (y down); values -1 to 1.</summary>
     public void Axis(int axis, float value) =>
         Do(() => SDL_JoystickSetVirtualAxis(_joystick, axis, (short)Math.Clamp(value * 32767, -32768, 32767)));
+
+    /// <summary>Triggers: 4 left, 5 right; SDL reads a trigger's axis from -1 (released) to 1.</summary>
+    public void Trigger(int axis, bool down) => Axis(axis, down ? 1 : -1);
 
     /// <summary>Buttons: 0 A, 1 B, 2 X, 3 Y, 4 Back, 6 Start.</summary>
     public void Button(int button, bool down) => Do(() => SDL_JoystickSetVirtualButton(_joystick, button, (byte)(down ? 1 : 0)));

@@ -59,7 +59,7 @@ namespace FarseerPhysics
             // Takes the first Geticentre() segments, for example indices 0 to 4 when it returns 5.
             // GetRange throws if that number exceeds the segment count.
             List<Body> listbodyG = spt.GetListSeg().GetRange(0, spt.Geticentre()); //List of g's bodies
-            List<Body> listbodyD = spt.GetListSeg().GetRange(0, spt.Geticentre());//List of d's bodies
+            List<Body> listbodyD = spt.GetListSeg().GetRange(spt.Geticentre(), spt.Geticentre());//List of d's bodies
 
             // Remove if body is sphere touched by player
 
