@@ -180,6 +180,10 @@ public class PlaythroughTests(GameFixture game)
             Assert.Equal(camera.View, camera.GetView(Vector2.One));
             Vector2 back = Vector2.Transform(Vector2.Zero, camera.GetView(new Vector2(0.5f, 0.5f)));
             Assert.Equal(640 - camera.Position.X * 0.5f * camera.Zoom, back.X, 1);
+            // Zooming keeps the camera's position at the centre of the screen.
+            camera.Zoom = 0.5f;
+            Assert.Equal(new Vector2(640, 360), Vector2.Transform(camera.Position, camera.View));
+            camera.Zoom = 1f;
         });
         game.Place(300, 760);
         game.Seconds(1);
