@@ -77,7 +77,8 @@ namespace FarseerPhysics
             {
                 // Splits a path such as Content/Animation/name/file.ext, with either separator,
                 // and keeps Animation\name\file, the asset name relative to the content root
-                // without its extension. This requires nameAnimation to be a single folder name with no dot.
+                // without its extension. This requires nameAnimation to be a single folder name
+                // with no dot.
                 string[] split = s.Split('\\', '/', '.');
 
                 string pathToAdd = split[1] + "\\" + split[2] + "\\" + split[3];
