@@ -1,7 +1,8 @@
 // Stand-in for the native C++ wrapper around the Wwise sound engine, which cannot be had here: it
-// plays no sound. It keeps what it is told in one WwiseEngineRecord per engine
-// (WwiseEngineNativeWrapper.Engines[engine->Id]) and prints one line per call to standard output;
-// calls naming an object that is not registered say so and change nothing.
+// plays no sound. It keeps what it is told as state, each key once, in one WwiseEngineRecord per
+// engine (WwiseEngineNativeWrapper.Engines[engine->Id]), so repeated calls add nothing, and prints
+// one line per call to standard output; calls naming an object that is not registered say so and
+// change nothing.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -19,14 +20,15 @@ namespace WwiseWrapper
         public bool Initialized, Terminated, Deleted;
         public int Updates;
         public string BasePath, LanguageSpecificDir;
-        public readonly List<string> Banks = new(), Lines = new();               // Lines: every line printed
+        public readonly HashSet<string> Banks = new();
         public readonly Dictionary<uint, string> GameObjects = new();           // registered: id -> label
         public readonly Dictionary<string, string> States = new();              // group -> state (ids as numbers)
-        public readonly Dictionary<(uint Object, string Group), string> Switches = new();
+        public readonly Dictionary<(uint Object, string Group), string> Switches = new();          // current switch
+        public readonly HashSet<(uint Object, string Group, string Value)> SwitchSettings = new(); // every switch once set
         public readonly Dictionary<(uint Object, string Name), float> Rtpcs = new();
         public readonly Dictionary<uint, uint> ListenerMasks = new();
         public readonly Dictionary<uint, (float X, float Y, float Z)> Positions = new();
-        public readonly List<(uint Object, string Event)> Events = new();
+        public readonly HashSet<(uint Object, string Event)> Events = new();            // every event once posted
     }
 
     public static unsafe class WwiseEngineNativeWrapper
@@ -38,7 +40,6 @@ namespace WwiseWrapper
             lock (Engines)
             {
                 Console.WriteLine("Wwise: " + line);
-                Engines[e->Id].Lines.Add(line);
                 change?.Invoke(Engines[e->Id]);
             }
         }
@@ -78,8 +79,8 @@ namespace WwiseWrapper
         public static void WwiseEnginePostEventById(WwiseEngine* e, uint eventId, uint id) { On(e, id, "PostEvent " + eventId, r => r.Events.Add((id, eventId.ToString()))); }
         public static void WwiseEngineSetRtpcValue(WwiseEngine* e, char* name, float value, uint id) { string s = new(name); On(e, id, Invariant($"SetRtpcValue {s} {value}"), r => r.Rtpcs[(id, s)] = value); }
         public static void WwiseEngineSetRtpcValueById(WwiseEngine* e, uint rtpc, float value, uint id) { On(e, id, Invariant($"SetRtpcValue {rtpc} {value}"), r => r.Rtpcs[(id, rtpc.ToString())] = value); }
-        public static void WwiseEngineSetSwitch(WwiseEngine* e, char* group, char* name, uint id) { string g = new(group), s = new(name); On(e, id, $"SetSwitch {g} {s}", r => r.Switches[(id, g)] = s); }
-        public static void WwiseEngineSetSwitchById(WwiseEngine* e, uint group, uint sw, uint id) { On(e, id, $"SetSwitch {group} {sw}", r => r.Switches[(id, group.ToString())] = sw.ToString()); }
+        public static void WwiseEngineSetSwitch(WwiseEngine* e, char* group, char* name, uint id) { string g = new(group), s = new(name); On(e, id, $"SetSwitch {g} {s}", r => r.SwitchSettings.Add((id, g, r.Switches[(id, g)] = s))); }
+        public static void WwiseEngineSetSwitchById(WwiseEngine* e, uint group, uint sw, uint id) { On(e, id, $"SetSwitch {group} {sw}", r => r.SwitchSettings.Add((id, group.ToString(), r.Switches[(id, group.ToString())] = sw.ToString()))); }
         public static void WwiseEngineSetPosition(WwiseEngine* e, uint id, float x, float y, float z) { On(e, id, Invariant($"SetPosition {x} {y} {z}"), r => r.Positions[id] = (x, y, z)); }
     }
 }

@@ -92,11 +92,17 @@ public sealed class GameFixture : IDisposable
             return Wwise.Events.Contains((gameObject, name));
     }
 
-    /// <summary>Whether the stand-in printed this line (without its "Wwise: " prefix).</summary>
-    internal bool Told(string line)
+    /// <summary>Whether this switch was set to this value on the object at some time.</summary>
+    internal bool SwitchSet(uint gameObject, string group, string value)
     {
         lock (WwiseEngineNativeWrapper.Engines)
-            return Wwise.Lines.Contains(line);
+            return Wwise.SwitchSettings.Contains((gameObject, group, value));
+    }
+
+    internal bool Registered(uint gameObject, string label)
+    {
+        lock (WwiseEngineNativeWrapper.Engines)
+            return Wwise.GameObjects.GetValueOrDefault(gameObject) == label;
     }
 
     internal IEnumerable<Body> Bodies =>

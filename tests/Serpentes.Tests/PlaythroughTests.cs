@@ -198,7 +198,7 @@ public class PlaythroughTests(GameFixture game)
         game.Place(9300, 1360);
         game.Until(() => title.AnimationStarted(), 5);
         Assert.False(game.Do(() => game.Snake.CanMove()));
-        Assert.True(game.Told("SetSwitch SubZone Three on 2 Environnement"));
+        Assert.True(game.SwitchSet(2, "SubZone", "Three"));
         game.Seconds(5);
         Assert.True(game.Do(() => camera.Zoom) < 0.8f);
         Color[] frame = game.Do(game.Capture);
@@ -207,7 +207,7 @@ public class PlaythroughTests(GameFixture game)
         game.Until(() => title.AnimationFinished(), 20);
         Assert.True(game.Do(() => game.Snake.CanMove()));
         Assert.Equal(1f, game.Do(() => camera.Zoom));
-        Assert.True(game.Told("SetSwitch Zone Jungle on 2 Environnement"));
+        Assert.True(game.SwitchSet(2, "Zone", "Jungle"));
     }
 
     [Fact]
@@ -305,7 +305,7 @@ public class PlaythroughTests(GameFixture game)
         Assert.Equal(12, before.Count);
         game.Seconds(1);
         game.Do(() => Assert.All(before, b => Assert.True(Vector2.Distance(b.pivot.Position, b.at) > 0.1f)));
-        Assert.True(game.Told("RegisterGameObject 10 Roue10") && game.Told("RegisterGameObject 11 Roue11"));
+        Assert.True(game.Registered(10, "Roue10") && game.Registered(11, "Roue11"));
     }
 
     [Fact]
@@ -313,9 +313,9 @@ public class PlaythroughTests(GameFixture game)
     {
         foreach (float x in new[] { 36800f, 40200f, 43400f })
             game.Place(x, 760);
-        Assert.True(game.Told("SetSwitch Zone Temple on 2 Environnement"));
+        Assert.True(game.SwitchSet(2, "Zone", "Temple"));
         Assert.True(game.Posted(2, "Play_Wheel") && game.Posted(2, "Stop_Wheel"));
-        Assert.True(game.Told("SetSwitch Zone Nuit on 2 Environnement"));
+        Assert.True(game.SwitchSet(2, "Zone", "Nuit"));
         Assert.Equal(6, Get<MarqueurSonManager>(Level, "_marqueurSonManager").GetIndex());
     }
 
