@@ -593,8 +593,6 @@ public class Serpent
 		iteteG.Position = position + new Vector2(-i * 0.25f, 0.01f);
 		iteteD.GetBouche().Position = position + new Vector2(i * 0.25f, 0.01f);
 		iteteG.GetBouche().Position = position + new Vector2(-i * 0.25f, 0.01f);
-		nbcolgauche = 0;
-		nbcoldroite = 0;
 
 		if (isDead)
 		{

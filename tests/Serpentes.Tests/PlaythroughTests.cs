@@ -47,7 +47,7 @@ public class PlaythroughTests(GameFixture game)
             Assert.NotNull(Get<AnimationTitre>(Level, "_animationTitre"));
             // The decor marked physical got a body traced from its texture.
             Assert.Contains(bodies, b => b.FixtureList.Count > 0 && b.BodyType == BodyType.Static
-                && Math.Abs(b.Position.X - 3700 / 64f) < 0.5f && Math.Abs(b.Position.Y - 768 / 64f) < 0.5f && b.GetType() == typeof(Body));
+                && Math.Abs(b.Position.X - 3700 / 64f) < 0.5f && Math.Abs(b.Position.Y - 816 / 64f) < 0.5f && b.GetType() == typeof(Body));
         });
     }
 
@@ -153,7 +153,7 @@ public class PlaythroughTests(GameFixture game)
     [Fact]
     public void B06_DeathRespawnsAtTheLastCheckpointAndBackRespawns()
     {
-        game.Place(5800, 1100);
+        game.Place(5896, 1100);
         game.Until(() => game.Snake.IsDead(), 5);
         Assert.True(game.Posted(2, "Play_Death"));
         game.Until(() => !game.Snake.IsDead(), 5);
@@ -264,35 +264,30 @@ public class PlaythroughTests(GameFixture game)
     [Fact]
     public void C05_TirablePulledByItsSidePivotWithItsWeight()
     {
-        PivotObjet pivot = game.Do(() => game.Bodies.OfType<PivotObjet>().OrderBy(p => Math.Abs(p.Position.X - 24621 / 64f)).First());
+        PivotObjet pivot = game.Do(() => game.Bodies.OfType<PivotObjet>().OrderBy(p => Math.Abs(p.Position.X - 24487 / 64f)).First());
         game.Do(() =>
         {
             Body body = game.Bodies.Single(b => b.GetType() == typeof(Body) && Joints(b).Any(j => j.BodyB == pivot));
             Assert.Equal(body.Mass + 2 * pivot.Mass, (float)pivot.UserData, 3);
-            Assert.Equal(1, pivot.GetSide());
+            Assert.Equal(0, pivot.GetSide());
         });
-        game.Place(24841, 760);
-        game.Trigger(4, true);
-        // The side pivots' reaches overlap: lift the head out of both, then put its mouth on this one.
-        game.Do(() =>
+        game.Place(23900, 760);
+        // Crawls up to the tirable, as a player does, until the right head's mouth reaches its left pivot.
+        for (int i = 0; i < 20 && !game.Do(() => Right.GetAttachable() && Right.GetCol() == pivot); i++)
         {
-            Left.Position += new Vector2(0, -3);
-            Left.GetBouche().Position += new Vector2(0, -3);
-        });
-        game.Frames(3);
-        game.Do(() =>
-        {
-            Left.GetBouche().Position = pivot.Position;
-            Left.Position = pivot.Position + new Vector2(MathF.Cos(Left.Rotation), MathF.Sin(Left.Rotation)) * 0.3f;
-        });
-        game.Until(() => Left.GetAttache() && Left.GetCol() == pivot, 5);
+            game.Axis(i % 2 * 2, 1);
+            game.Seconds(0.6);
+            game.Axis(i % 2 * 2, 0);
+        }
+        game.Trigger(5, true);
+        game.Until(() => Right.GetAttache() && Right.GetCol() == pivot, 5);
         float x = game.Do(() => pivot.Position.X);
-        game.Axis(0, 1); // the right head is beyond the right pivot: the left head pulls it right
+        game.Axis(2, -1); // the left head is behind the left pivot: the right head pulls it left
         game.Seconds(2);
-        float moved = game.Do(() => pivot.Position.X) - x;
+        float moved = x - game.Do(() => pivot.Position.X);
         Assert.True(moved > 0.1f, "moved " + moved);
-        game.Axis(0, 0);
-        game.Trigger(4, false);
+        game.Axis(2, 0);
+        game.Trigger(5, false);
     }
 
     [Fact]
