@@ -53,6 +53,12 @@ namespace WwiseWrapper
             }
         }
 
+        static void SetSwitch(WwiseEngine* e, uint id, string group, string value) => On(e, id, $"SetSwitch {group} {value}", r =>
+        {
+            r.Switches[(id, group)] = value;
+            r.SwitchSettings.Add((id, group, value));
+        });
+
         public static WwiseEngine* CreateEngine()
         {
             // Never freed, so the pointer stays valid after DeleteWwiseEngine.
@@ -79,8 +85,8 @@ namespace WwiseWrapper
         public static void WwiseEnginePostEventById(WwiseEngine* e, uint eventId, uint id) { On(e, id, "PostEvent " + eventId, r => r.Events.Add((id, eventId.ToString()))); }
         public static void WwiseEngineSetRtpcValue(WwiseEngine* e, char* name, float value, uint id) { string s = new(name); On(e, id, Invariant($"SetRtpcValue {s} {value}"), r => r.Rtpcs[(id, s)] = value); }
         public static void WwiseEngineSetRtpcValueById(WwiseEngine* e, uint rtpc, float value, uint id) { On(e, id, Invariant($"SetRtpcValue {rtpc} {value}"), r => r.Rtpcs[(id, rtpc.ToString())] = value); }
-        public static void WwiseEngineSetSwitch(WwiseEngine* e, char* group, char* name, uint id) { string g = new(group), s = new(name); On(e, id, $"SetSwitch {g} {s}", r => r.SwitchSettings.Add((id, g, r.Switches[(id, g)] = s))); }
-        public static void WwiseEngineSetSwitchById(WwiseEngine* e, uint group, uint sw, uint id) { On(e, id, $"SetSwitch {group} {sw}", r => r.SwitchSettings.Add((id, group.ToString(), r.Switches[(id, group.ToString())] = sw.ToString()))); }
+        public static void WwiseEngineSetSwitch(WwiseEngine* e, char* group, char* name, uint id) => SetSwitch(e, id, new string(group), new string(name));
+        public static void WwiseEngineSetSwitchById(WwiseEngine* e, uint group, uint sw, uint id) => SetSwitch(e, id, group.ToString(), sw.ToString());
         public static void WwiseEngineSetPosition(WwiseEngine* e, uint id, float x, float y, float z) { On(e, id, Invariant($"SetPosition {x} {y} {z}"), r => r.Positions[id] = (x, y, z)); }
     }
 }
