@@ -34,12 +34,12 @@ public class PlaythroughTests(GameFixture game)
             Assert.Equal(4, bodies.Count(b => b is Collectible));
             Assert.Equal(2, bodies.Count(b => b is CorpsRoue));
             Assert.Equal(6, bodies.Count(b => b is PivotObjet));
-            Assert.Single(bodies, b => b is Mort);
+            Assert.Equal(2, bodies.Count(b => b is Mort));
             Assert.True(bodies.Count(b => b is BlockLD) > 10);
             Assert.Equal(6, Get<Queue<Vector2>>(Level, "cameraBoundQueue").Count);
             Assert.Equal(3, Get<Queue<Vector2>>(Level, "spawnPointsQueue").Count);
             Assert.Equal(3, Get<Queue<Vector2>>(Level, "teleportPoints").Count);
-            Assert.Equal(6, Get<ArrayList>(Get<MarqueurSpawnManager>(Level, "_marqueurSpawnManager"), "_marqueurSpawnList").Count);
+            Assert.Equal(7, Get<ArrayList>(Get<MarqueurSpawnManager>(Level, "_marqueurSpawnManager"), "_marqueurSpawnList").Count);
             Assert.Equal(6, Get<ArrayList>(Get<MarqueurSonManager>(Level, "_marqueurSonManager"), "_marqueurSonList").Count);
             Assert.Equal(2, Get<ArrayList>(Get<SliderManager>(Level, "_sliderManager"), "_sliderArray").Count);
             Assert.Equal(2, Get<ArrayList>(Get<TotemManager>(Level, "_totemmanager"), "_TotemList").Count);
@@ -239,7 +239,7 @@ public class PlaythroughTests(GameFixture game)
         game.Do(() =>
         {
             Body activator = Get<Body>(totem, "_bodyActivateur");
-            activator.Position = new Vector2(20654, 800) / 64;
+            activator.Position = new Vector2(20654, 864) / 64;
             activator.LinearVelocity = new Vector2(0, 0.1f);
         });
         game.Until(() => platform.BodyType == BodyType.Dynamic, 5);
