@@ -456,7 +456,7 @@ public class Serpent
 		&& !(b.Body is FarseerPhysics.CorpsRoue))
 		{
 			List<Body> gauche = _softBodies.GetRange(0, centre);
-			List<Body> droite = _softBodies.GetRange(centre, centre);
+			List<Body> droite = _softBodies.GetRange(centre, _softBodies.Count - centre);
 
 			if (gauche.Contains(a.Body))
 			{
@@ -492,7 +492,7 @@ public class Serpent
 		&& !(b.Body is FarseerPhysics.CorpsRoue))
 		{
 			List<Body> gauche = _softBodies.GetRange(0, centre);
-			List<Body> droite = _softBodies.GetRange(centre, centre);
+			List<Body> droite = _softBodies.GetRange(centre, _softBodies.Count - centre);
 
 			if (gauche.Contains(a.Body))
 			{

@@ -109,9 +109,10 @@ namespace WwiseSharp
 
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && this.akengine != null)
             {
                 WwiseWrapper.WwiseEngineNativeWrapper.DeleteWwiseEngine(this.akengine);
+                this.akengine = null;
             }
         }
 

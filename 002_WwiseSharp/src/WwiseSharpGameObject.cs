@@ -22,6 +22,7 @@ namespace WwiseSharp
         private void FreeMemory()
         {
             Marshal.FreeHGlobal((IntPtr)label);
+            label = null;
         }
 
         public uint GetAkObjectId()

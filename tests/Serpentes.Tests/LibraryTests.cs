@@ -42,8 +42,15 @@ public class LibraryTests(GameFixture game)
         engine.UnregisterGameObject(go);
         go.PostEvent("Stop_Wheel");
         Assert.DoesNotContain((7u, "Stop_Wheel"), record.Events);
+        go.Dispose();
+        go.Dispose(); // the label is freed once
         engine.Term();
         Assert.True(record.Terminated);
+        engine.Dispose();
+        Assert.True(record.Deleted);
+        record.Deleted = false;
+        engine.Dispose(); // the engine is deleted once
+        Assert.False(record.Deleted);
     }
 
     [Fact]
@@ -94,6 +101,30 @@ public class LibraryTests(GameFixture game)
             Assert.Equal(Enumerable.Range(1, 4).Select(i => "Animation\\marqueur_spawn\\marqueur_spawn_0" + i), frames);
             loader.LoadAll();
             Assert.True(animation.IsDrawable && far.IsLoaded);
+
+            // A physical object's body is placed in simulation units.
+            var body = new FarseerPhysics.Dynamics.Body(game.Screen.World);
+            var decor = new GameObject("marqueur_spawn", Vector2.Zero, Vector2.One, 0f, loader, 2f, body, true, Vector2.One, false);
+            decor.SetPosition(new Vector2(640, 128));
+            Assert.Equal(new Vector2(10, 2), body.Position);
+            body.Dispose();
         });
+    }
+
+    [Fact]
+    public void MovingPlatformTravelsAtItsSpeed()
+    {
+        // A vertical platform whose end is above its start, added as to the level's manager.
+        var platform = game.Do(() =>
+        {
+            var manager = GameFixture.Get<PlateformeMobileManager>(game.Level, "_plateformeMobileManager");
+            var p = new PlateformeMobile(game.Screen.World, 1, 0.2f, false) { Position = new Vector2(0, -100) };
+            p.SetPositionInit();
+            manager.AddPlateformeMobile(p);
+            manager.AddPositionFinalToPlateforme(new Vector2(0, -110));
+            return p;
+        });
+        game.Seconds(1);
+        Assert.InRange(game.Do(() => -100 - platform.Position.Y), 0.8f, 1.2f); // 1 unit a second
     }
 }

@@ -76,13 +76,17 @@ public class PlaythroughTests(GameFixture game)
         game.Axis(1, -1); // left stick up
         game.Seconds(0.3);
         game.Do(() => Assert.Equal(1f, game.Snake.Getseg(0).Friction)); // a pushed half slides
-        Assert.True(game.Do(() => Left.Position.Y) < left - 0.5f);
+        float leftRise = left - game.Do(() => Left.Position.Y);
+        Assert.True(leftRise > 0.5f);
         Assert.InRange(game.Do(() => Right.Position.Y), right - 0.2f, right + 0.2f);
         game.Axis(1, 0);
         game.Until(still);
+        right = game.Do(() => Right.Position.Y);
         game.Axis(3, -1); // right stick up
         game.Seconds(0.3);
-        Assert.True(game.Do(() => Right.Position.Y) < right - 0.5f);
+        // With the other stick at rest, each head gets the same lift boost.
+        float rightRise = right - game.Do(() => Right.Position.Y);
+        Assert.True(rightRise > leftRise, $"right {rightRise}, left {leftRise}");
         game.Axis(3, 0);
         game.Frames(5);
         game.Do(() => Assert.Equal(7f, game.Snake.Getseg(0).Friction)); // an idle half grips
@@ -228,6 +232,12 @@ public class PlaythroughTests(GameFixture game)
         game.Until(() => !game.Bodies.Contains(first), 5);
         Assert.True(game.Posted(2, "Play_Collectible"));
         Assert.True(game.Do(() => Left.Score + Right.Score) > 0);
+        // A pickup touched by the right half of the body scores once, for the right head.
+        Collectible next = game.Do(() => game.Bodies.OfType<Collectible>().OrderBy(c => c.Position.X).First());
+        (int left, int right) = game.Do(() => (Left.Score, Right.Score));
+        game.Do(() => next.Position = game.Snake.Getseg(game.Snake.Geticentre() + 4).Position);
+        game.Until(() => !game.Bodies.Contains(next), 5);
+        Assert.Equal((left, right + 1), game.Do(() => (Left.Score, Right.Score)));
     }
 
     [Fact]
@@ -259,6 +269,24 @@ public class PlaythroughTests(GameFixture game)
         Assert.True(game.Do(() => slider.GetPosition().Y) < start.Y - 1);
         game.Trigger(4, false);
         game.Until(() => Vector2.Distance(slider.GetPosition(), start) < 0.5f, 10);
+        // A leg along one axis, added as the level adds sliders: the held pivot travels it and stops at its end.
+        (Slider flat, Vector2 from) = game.Do(() =>
+        {
+            var manager = Get<SliderManager>(Level, "_sliderManager");
+            var s = new Slider(game.Screen.World, 1, 1, game.Snake, Get<WwiseSharp.WwiseSharpGameObject>(Level, "_GOenv"));
+            Vector2 at = Left.GetBouche().Position;
+            s.SetPositionPivot(at);
+            manager.AddSlider(s);
+            manager.AddPositionToSlider(at, 600);
+            manager.AddPositionToSlider(at + new Vector2(2, 0), 600);
+            return (s, at);
+        });
+        game.Trigger(4, true);
+        game.Until(() => Left.GetAttache() && Left.GetCol() == flat.GetBody(), 5);
+        game.Until(() => flat.GetPosition() == from + new Vector2(2, 0), 5);
+        game.Frames(10);
+        Assert.Equal(from + new Vector2(2, 0), game.Do(() => flat.GetPosition()));
+        game.Trigger(4, false);
     }
 
     [Fact]
@@ -311,7 +339,10 @@ public class PlaythroughTests(GameFixture game)
         Assert.True(game.SwitchSet(2, "Zone", "Temple"));
         Assert.True(game.Posted(2, "Play_Wheel") && game.Posted(2, "Stop_Wheel"));
         Assert.True(game.SwitchSet(2, "Zone", "Nuit"));
-        Assert.Equal(6, Get<MarqueurSonManager>(Level, "_marqueurSonManager").GetIndex());
+        var sounds = Get<MarqueurSonManager>(Level, "_marqueurSonManager");
+        Assert.Equal(6, sounds.GetIndex());
+        game.Do(() => sounds.NextMarqueur()); // past the last marker
+        Assert.False(sounds.HasMarqueurSonAvailable());
     }
 
     [Fact]

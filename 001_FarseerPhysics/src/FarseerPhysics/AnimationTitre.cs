@@ -172,12 +172,12 @@ namespace FarseerPhysics
 
         public void SetPositionTitre(Vector2 position)
         {
-            this._positionTitre = new Vector2(9600f,-1443f);
+            this._positionTitre = position;
         }
 
         public void SetPositionCinematique(Vector2 position)
         {
-            this._positionCinematique = new Vector2(9201f, 0f);
+            this._positionCinematique = position;
         }
 
 

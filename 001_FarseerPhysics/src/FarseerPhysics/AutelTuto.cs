@@ -47,9 +47,6 @@ namespace FarseerPhysics
 
             _serpent = serpent;
 
-            _bodyLeft = new Body(_world);
-            _bodyRight = new Body(_world);
-
             // Radius 0.5 and density 1 in physics units; as sensors, the circles report contact
             // without pushing the heads.
             _bodyLeft = BodyFactory.CreateCircle(_world, 0.5f, 1);

@@ -59,7 +59,7 @@ namespace FarseerPhysics
             // Takes the first Geticentre() segments, for example indices 0 to 4 when it returns 5.
             // GetRange throws if that number exceeds the segment count.
             List<Body> listbodyG = spt.GetListSeg().GetRange(0, spt.Geticentre()); //List of g's bodies
-            List<Body> listbodyD = spt.GetListSeg().GetRange(spt.Geticentre(), spt.Geticentre());//List of d's bodies
+            List<Body> listbodyD = spt.GetListSeg().GetRange(spt.Geticentre(), spt.GetListSeg().Count - spt.Geticentre());//List of d's bodies
 
             // Remove if body is sphere touched by player
 
@@ -68,9 +68,10 @@ namespace FarseerPhysics
                 _g.PostEvent("Play_Collectible");
                 spt.GetTeteG().Score += 1;
 				// The visual is removed from the manager, using the layer stored at construction,
-				// before the body is disposed.
+				// before the body is disposed; the other contacts of the same step are then ignored.
 				_gameOjectManager.RemoveGameObject(_gameObject, _layer);
 				base.Dispose();
+				this.OnCollision -= Collision;
 			}
 			
 			if( (listbodyD.Contains(b.Body)) || (b.Body == spt.GetTeteD().GetStruct()) )	{ ////If collision is with body D coupled to Totem D being the player then add score to Totem D and 
@@ -79,6 +80,7 @@ namespace FarseerPhysics
                 spt.GetTeteD().Score += 1;
 				_gameOjectManager.RemoveGameObject(_gameObject, _layer);
 				base.Dispose();
+				this.OnCollision -= Collision;
 			}
 			
 			

@@ -159,7 +159,7 @@ namespace FarseerPhysics
 
         private void CreateBodyInWorld()
         {
-            Body polygonBody = new Body(world);
+            Body polygonBody;
 
             // Builds one fixture per convex piece, all at the TextureItem's density.
             polygonBody = BodyFactory.CreateCompoundPolygon(world, this.polygonBody, textureItem.Density);
@@ -219,11 +219,11 @@ namespace FarseerPhysics
 
         public void SetPosition(Vector2 position)
         {
-            // When the object is physical and has a body, the same value is written to the body
-            // with no unit conversion.
+            // When the object is physical and has a body, the body gets the position in
+            // simulation units.
             _position = position;
             if (_isPhysical && _body != null)
-                _body.Position = position;
+                _body.Position = Level.ToSimUnits(position);
         }
 
         public float GetWidthAnimation()

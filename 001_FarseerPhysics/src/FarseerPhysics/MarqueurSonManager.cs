@@ -75,8 +75,8 @@ namespace FarseerPhysics
 
         public Boolean HasMarqueurSonAvailable()
         {
-            // _index never passes Count, so the second test holds and this returns true.
-            return _marqueurSonAvailable || _index <= _marqueurSonList.Count;
+            // _index never passes Count, so the flag cleared past the last marker decides.
+            return _marqueurSonAvailable && _index <= _marqueurSonList.Count;
         }
 
         public int GetIndex()

@@ -102,7 +102,6 @@ namespace FarseerPhysics
                     }
                     else
                     {
-                        SetTransform(Position - new Vector2(0, 1 * (float)gameTime.ElapsedGameTime.TotalSeconds), 0);
                         if (Position.Y < _positionFinale.Y)
                         {
                             LinearVelocity = new Vector2(0, 1);

@@ -2,9 +2,9 @@
  * Moves a kinematic pivot along a list of waypoints while a snake head holds it, and back toward
  * the first waypoint once released. AddPosition builds the path, and Update, called each frame,
  * checks both heads for a hold on this pivot, then steers it toward the waypoint at
- * _indexPosition. Each leg's direction is captured once, and arrival is detected by passing the
- * target on both axes, after which the pivot snaps there and the index moves forward when held or
- * back when released. Separation ends the hold and posts the stop sound that pairs with the start
+ * _indexPosition. Each leg's direction is captured once, and arrival is detected by reaching or
+ * passing the target on both axes, after which the pivot snaps there, stops, and the index moves
+ * forward when held or back when released. Separation ends the hold and posts the stop sound that pairs with the start
  * sound posted on hooking.
  */
 using System;
@@ -45,7 +45,7 @@ namespace FarseerPhysics
         World _world;
         Serpent _serpent;
         /// <summary>
-        /// Unit direction of the current leg, left unchanged when either offset component is zero.
+        /// Unit direction of the current leg, left unchanged when the offset is zero.
         /// </summary>
         Vector2 _delta;
         /// <summary>
@@ -122,9 +122,9 @@ namespace FarseerPhysics
                     _deltaYCalculated = true;
                     _deltaY = GetCurrentPosition().Y - p.Position.Y;
                 }
-                // With a zero component, such as a purely horizontal leg, normalization is skipped
-                // and the previous _delta is reused.
-                if (_deltaXCalculated == true && _deltaYCalculated == true && _deltaX != 0 && _deltaY != 0)
+                // Only a zero offset, such as at the last waypoint, skips normalization and keeps
+                // the previous _delta.
+                if (_deltaXCalculated == true && _deltaYCalculated == true && (_deltaX != 0 || _deltaY != 0))
                 {
                     _delta = new Vector2(_deltaX, _deltaY);
                     _delta.Normalize();
@@ -145,12 +145,13 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        // Arrival means being strictly past the target on both axes in the travel
-                        // direction; the pivot is snapped onto it to drop the overshoot and the
-                        // next waypoint becomes the target.
-                        if (p.Position.X > GetCurrentPosition().X && p.Position.Y > GetCurrentPosition().Y)
+                        // Arrival means reaching or passing the target on both axes in the travel
+                        // direction; the pivot is snapped onto it and stopped to drop the overshoot
+                        // and the next waypoint becomes the target.
+                        if (p.Position.X >= GetCurrentPosition().X && p.Position.Y >= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             // At the last waypoint NextPosition returns false and the index stays,
@@ -170,9 +171,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X > GetCurrentPosition().X && p.Position.Y < GetCurrentPosition().Y)
+                        if (p.Position.X >= GetCurrentPosition().X && p.Position.Y <= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             NextPosition();
@@ -194,9 +196,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X < GetCurrentPosition().X && p.Position.Y > GetCurrentPosition().Y)
+                        if (p.Position.X <= GetCurrentPosition().X && p.Position.Y >= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             NextPosition();
@@ -214,9 +217,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X < GetCurrentPosition().X && p.Position.Y < GetCurrentPosition().Y)
+                        if (p.Position.X <= GetCurrentPosition().X && p.Position.Y <= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             NextPosition();
@@ -238,7 +242,7 @@ namespace FarseerPhysics
                     _deltaYCalculated = true;
                     _deltaY = GetCurrentPosition().Y - p.Position.Y;
                 }
-                if (_deltaXCalculated == true && _deltaYCalculated == true && _deltaX != 0 && _deltaY != 0)
+                if (_deltaXCalculated == true && _deltaYCalculated == true && (_deltaX != 0 || _deltaY != 0))
                 {
                     _delta = new Vector2(_deltaX, _deltaY);
                     _delta.Normalize();
@@ -255,9 +259,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X > GetCurrentPosition().X && p.Position.Y > GetCurrentPosition().Y)
+                        if (p.Position.X >= GetCurrentPosition().X && p.Position.Y >= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             // Arrival while released picks the previous waypoint instead of the
@@ -275,9 +280,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X > GetCurrentPosition().X && p.Position.Y < GetCurrentPosition().Y)
+                        if (p.Position.X >= GetCurrentPosition().X && p.Position.Y <= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             PreviousPosition();
@@ -296,9 +302,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X < GetCurrentPosition().X && p.Position.Y > GetCurrentPosition().Y)
+                        if (p.Position.X <= GetCurrentPosition().X && p.Position.Y >= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             PreviousPosition();
@@ -314,9 +321,10 @@ namespace FarseerPhysics
                         {
                             p.LinearVelocity = Vector2.Zero;
                         }
-                        if (p.Position.X < GetCurrentPosition().X && p.Position.Y < GetCurrentPosition().Y)
+                        if (p.Position.X <= GetCurrentPosition().X && p.Position.Y <= GetCurrentPosition().Y)
                         {
                             p.Position = GetCurrentPosition();
+                            p.LinearVelocity = Vector2.Zero;
                             _deltaXCalculated = false;
                             _deltaYCalculated = false;
                             PreviousPosition();
@@ -392,13 +400,13 @@ namespace FarseerPhysics
         }
 
         /// <summary>
-        /// Runs when any body leaves p; a body tagged as a head ends the hold, moves the target
+        /// Runs when any body leaves p; while held, a body tagged as a head ends the hold, moves the target
         /// back one waypoint, stops the sound and forces a new offset, so the released branch
         /// returns the pivot.
         /// </summary>
         public void Separation(Fixture a, Fixture b)
         {
-            if (b.Body.UserData == (object)"iteteG" || b.Body.UserData == (object)"iteteD")
+            if (_iHooked && (b.Body.UserData == (object)"iteteG" || b.Body.UserData == (object)"iteteD"))
             {
                 PreviousPosition();
                 _iHooked = false;

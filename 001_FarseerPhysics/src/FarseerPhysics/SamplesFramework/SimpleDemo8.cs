@@ -236,7 +236,7 @@ namespace FarseerPhysics.SamplesFramework
                         || (StickDroit.X < 0 && StickDroit.Y >= -margepad && !(StickGauche.Y < 0) && !(StickGauche.X > 0) && !(StickGauche.X < 0))
                         || (StickGauche.X > 0 && StickDroit.X < 0 && !(StickGauche.Y < -margepad) && !(StickDroit.Y < -margepad)))
                         || !spt.Getnormal() && !spt.Enlair && ((StickDroit.X > 0 && !(StickGauche.Y < 0) && !(StickGauche.X < 0) && StickDroit.Y >= -margepad && !(StickGauche.X > 0))
-                        || (StickGauche.X < 0 && StickGauche.Y >= -margepad && !(StickDroit.X < 0) && StickGauche.Y >= -margepad && !(StickDroit.X > 0))
+                        || (StickGauche.X < 0 && StickGauche.Y >= -margepad && !(StickDroit.X < 0) && !(StickDroit.Y < 0) && !(StickDroit.X > 0))
                         || (StickGauche.X < 0 && StickDroit.X > 0 && !(StickGauche.Y < -margepad) && !(StickDroit.Y < -margepad))))
                     {
                         double rT = spt.GetTeteD().Rotation;
@@ -405,7 +405,7 @@ namespace FarseerPhysics.SamplesFramework
                     }
                     else
                     {
-                        spt.GetTeteD().ApplyForce(new Vector2(forceDroit.X * 1f, StickDroit.Y * 1f) * forcegene);
+                        spt.GetTeteD().ApplyForce(new Vector2(forceDroit.X * 1f, forceDroit.Y * 1f) * forcegene);
                     }
 
                     //Impulsion des têtes
@@ -508,7 +508,7 @@ namespace FarseerPhysics.SamplesFramework
                             }
                             spt.DetacheTete("iteteD");
                             //Condition de détachement (ALED)
-                            for (JointEdge ed = spt.GetTeteD().GetStruct().JointList; ed.Next != null; ed = ed.Next)
+                            for (JointEdge ed = spt.GetTeteD().GetStruct().JointList; ed != null; ed = ed.Next)
                             {
                                 if (ed.Joint.BodyA == spt.GetTeteD().GetCol())
                                 {
@@ -574,7 +574,7 @@ namespace FarseerPhysics.SamplesFramework
                             }
                             spt.DetacheTete("iteteG");
                             //Condition de détachement (ALED)
-                            for (JointEdge ed = spt.GetTeteG().GetStruct().JointList; ed.Next != null; ed = ed.Next)
+                            for (JointEdge ed = spt.GetTeteG().GetStruct().JointList; ed != null; ed = ed.Next)
                             {
                                 if (ed.Joint.BodyA is Pivot)
                                 {
@@ -640,11 +640,11 @@ namespace FarseerPhysics.SamplesFramework
 
 
                     lastStickLengthL = currentStickLengthL;
-                    currentStickLengthL = StickDroit.Length() + StickGauche.Length();
+                    currentStickLengthL = StickGauche.Length();
                     diffStickLengthL = Math.Abs(lastStickLengthL - currentStickLengthL);
 
                     lastStickLengthR = currentStickLengthR;
-                    currentStickLengthR = StickDroit.Length() + StickGauche.Length();
+                    currentStickLengthR = StickDroit.Length();
                     diffStickLengthR = Math.Abs(lastStickLengthR - currentStickLengthR);
 
                     float stickLength = StickDroit.Length() + StickGauche.Length();
@@ -705,7 +705,7 @@ namespace FarseerPhysics.SamplesFramework
                     }
                     
 
-                    if (spt.GetTeteD().GetAttache() && spt.GetTeteG().LinearVelocity.Length() > 50 && spt.GetTeteD().GetCol().Position.Y < spt.GetTeteG().Position.Y && !(alreadySaidWoaw))
+                    if (spt.GetTeteG().GetAttache() && spt.GetTeteD().LinearVelocity.Length() > 50 && spt.GetTeteG().GetCol().Position.Y < spt.GetTeteD().Position.Y && !(alreadySaidWoaw))
                     {
                         spt.GetGOspt().PostEvent("Play_Woaw");
                         alreadySaidWoaw = true;
