@@ -114,7 +114,7 @@ public class LibraryTests(GameFixture game)
     [Fact]
     public void MovingPlatformTravelsAtItsSpeed()
     {
-        // A vertical platform whose end is above its start, added as to the level's manager.
+        // A vertical platform whose end is above its start, added to the level's manager.
         var platform = game.Do(() =>
         {
             var manager = GameFixture.Get<PlateformeMobileManager>(game.Level, "_plateformeMobileManager");

@@ -4,8 +4,8 @@
  * checks both heads for a hold on this pivot, then steers it toward the waypoint at
  * _indexPosition. Each leg's direction is captured once, and arrival is detected by reaching or
  * passing the target on both axes, after which the pivot snaps there, stops, and the index moves
- * forward when held or back when released. Separation ends the hold and posts the stop sound that pairs with the start
- * sound posted on hooking.
+ * forward when held or back when released. Separation ends the hold and posts the stop sound that
+ * pairs with the start sound posted on hooking.
  */
 using System;
 using System.Collections;
@@ -400,9 +400,9 @@ namespace FarseerPhysics
         }
 
         /// <summary>
-        /// Runs when any body leaves p; while held, a body tagged as a head ends the hold, moves the target
-        /// back one waypoint, stops the sound and forces a new offset, so the released branch
-        /// returns the pivot.
+        /// Runs when any body leaves p; while held, a body tagged as a head ends the hold, moves the
+        /// target back one waypoint, stops the sound and forces a new offset, so the released
+        /// branch returns the pivot.
         /// </summary>
         public void Separation(Fixture a, Fixture b)
         {
