@@ -105,8 +105,9 @@ public sealed class GameFixture : IDisposable
             return Wwise.GameObjects.GetValueOrDefault(gameObject) == label;
     }
 
-    internal IEnumerable<Body> Bodies =>
-        Get<nkast.Aether.Physics2D.Dynamics.World>(Screen.World, "W").BodyList.Select(b => b.Tag).OfType<Body>();
+    internal nkast.Aether.Physics2D.Dynamics.World AetherWorld => Get<nkast.Aether.Physics2D.Dynamics.World>(Screen.World, "W");
+
+    internal IEnumerable<Body> Bodies => AetherWorld.BodyList.Select(b => b.Tag).OfType<Body>();
 
     internal SimpleDemo8 Screen => Get<SimpleDemo8>(Game, "simple8");
     internal FarseerPhysics.Level Level => Screen == null ? null : Get<FarseerPhysics.Level>(Screen, "level");

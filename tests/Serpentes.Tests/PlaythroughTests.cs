@@ -73,20 +73,22 @@ public class PlaythroughTests(GameFixture game)
         Func<bool> still = () => Left.LinearVelocity.Length() < 1 && Right.LinearVelocity.Length() < 1;
         game.Until(still);
         float left = game.Do(() => Left.Position.Y), right = game.Do(() => Right.Position.Y);
+        var leftForce = new ForceProbe(Left.GetStruct());
+        var rightForce = new ForceProbe(Right.GetStruct());
+        game.Do(() => { game.AetherWorld.Add(leftForce); game.AetherWorld.Add(rightForce); });
         game.Axis(1, -1); // left stick up
         game.Seconds(0.3);
         game.Do(() => Assert.Equal(1f, game.Snake.Getseg(0).Friction)); // a pushed half slides
-        float leftRise = left - game.Do(() => Left.Position.Y);
-        Assert.True(leftRise > 0.5f);
+        Assert.True(game.Do(() => Left.Position.Y) < left - 0.5f);
         Assert.InRange(game.Do(() => Right.Position.Y), right - 0.2f, right + 0.2f);
         game.Axis(1, 0);
         game.Until(still);
-        right = game.Do(() => Right.Position.Y);
         game.Axis(3, -1); // right stick up
         game.Seconds(0.3);
-        // With the other stick at rest, each head gets the same lift boost.
-        float rightRise = right - game.Do(() => Right.Position.Y);
-        Assert.True(rightRise > leftRise, $"right {rightRise}, left {leftRise}");
+        Assert.True(game.Do(() => Right.Position.Y) < right - 0.5f);
+        // With the other stick at rest, each stick lifts its head with the same boosted force.
+        Assert.Equal(leftForce.Lift, rightForce.Lift, 0.01); // 1.25 × 50 at full tilt
+        game.Do(() => { game.AetherWorld.Remove(leftForce); game.AetherWorld.Remove(rightForce); });
         game.Axis(3, 0);
         game.Frames(5);
         game.Do(() => Assert.Equal(7f, game.Snake.Getseg(0).Friction)); // an idle half grips
@@ -361,6 +363,15 @@ public class PlaythroughTests(GameFixture game)
         game.Button(6, false);
         game.Frames(3);
         Assert.False(Get<bool>(screen, "pause"));
+    }
+
+    /// <summary>Keeps the strongest upward force a body is given in a world step.</summary>
+    private sealed class ForceProbe(Body body) : nkast.Aether.Physics2D.Controllers.Controller
+    {
+        public float Lift;
+
+        public override void Update(float dt) =>
+            Lift = Math.Max(Lift, -GameFixture.Get<Vector2>(GameFixture.Get<nkast.Aether.Physics2D.Dynamics.Body>(body, "B"), "_force").Y);
     }
 
     private static IEnumerable<Joint> Joints(Body body)
