@@ -61,7 +61,7 @@ public class Roue5
 
         Pivot p1 = new Pivot(w, 0.2f); // on crée un pivot non fixe
         p1.IsStatic = false;
-        p1.Position = p + new Vector2((float)posX, (float)posY);
+        p1.Position = p + new Vector2(posX, posY);
         // The revolute joint carries the pivot around with the hub while leaving it free to turn
         // on itself.
         JointFactory.CreateRevoluteJoint(w, corps, p1, new Vector2(0, 0));
@@ -71,7 +71,7 @@ public class Roue5
 
         Pivot p2 = new Pivot(w, 0.2f);
         p2.IsStatic = false;
-        p2.Position = p + new Vector2((float)posX, (float)posY);
+        p2.Position = p + new Vector2(posX, posY);
         JointFactory.CreateRevoluteJoint(w, corps, p2, new Vector2(0, 0));
 
         posX = rayon * (float)Math.Cos(2 * angle);
@@ -79,7 +79,7 @@ public class Roue5
 
         Pivot p3 = new Pivot(w, 0.2f);
         p3.IsStatic = false;
-        p3.Position = p + new Vector2((float)posX, (float)posY);
+        p3.Position = p + new Vector2(posX, posY);
         JointFactory.CreateRevoluteJoint(w, corps, p3, new Vector2(0, 0));
 
         posX = rayon * (float)Math.Cos(3 * angle);
@@ -87,7 +87,7 @@ public class Roue5
 
         Pivot p4 = new Pivot(w, 0.2f);
         p4.IsStatic = false;
-        p4.Position = p + new Vector2((float)posX, (float)posY);
+        p4.Position = p + new Vector2(posX, posY);
         JointFactory.CreateRevoluteJoint(w, corps, p4, new Vector2(0, 0));
 
         posX = rayon * (float)Math.Cos(4 * angle);
@@ -95,7 +95,7 @@ public class Roue5
 
         Pivot p5 = new Pivot(w, 0.2f);
         p5.IsStatic = false;
-        p5.Position = p + new Vector2((float)posX, (float)posY);
+        p5.Position = p + new Vector2(posX, posY);
         JointFactory.CreateRevoluteJoint(w, corps, p5, new Vector2(0, 0));
     }
 

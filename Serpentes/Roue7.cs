@@ -68,7 +68,7 @@ public class Roue7
         p1.IsStatic = false;
         // The position must be set before the joint is made, because the joint records the current
         // offset between the two bodies.
-        p1.Position = p + new Vector2((float)x, (float)y);
+        p1.Position = p + new Vector2(x, y);
         //Créate the revolute joint between the wheel and the pivot
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p1, new Vector2(0, 0));
 
@@ -79,7 +79,7 @@ public class Roue7
         //Create the second pivot
         Pivot p2 = new Pivot(w, 0.2f);
         p2.IsStatic = false;
-        p2.Position = p + new Vector2((float)x, (float)y);
+        p2.Position = p + new Vector2(x, y);
         //Créate the revolute joint between the wheel and the second pivot
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p2, new Vector2(0, 0));
 
@@ -89,7 +89,7 @@ public class Roue7
 
         Pivot p3 = new Pivot(w, 0.2f);
         p3.IsStatic = false;
-        p3.Position = p + new Vector2((float)x, (float)y);
+        p3.Position = p + new Vector2(x, y);
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p3, new Vector2(0, 0));
 
         x = rayon * (float)Math.Cos(3 * arc);
@@ -97,7 +97,7 @@ public class Roue7
 
         Pivot p4 = new Pivot(w, 0.2f);
         p4.IsStatic = false;
-        p4.Position = p + new Vector2((float)x, (float)y);
+        p4.Position = p + new Vector2(x, y);
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p4, new Vector2(0, 0));
 
         x = rayon * (float)Math.Cos(4 * arc);
@@ -105,7 +105,7 @@ public class Roue7
 
         Pivot p5 = new Pivot(w, 0.2f);
         p5.IsStatic = false;
-        p5.Position = p + new Vector2((float)x, (float)y);
+        p5.Position = p + new Vector2(x, y);
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p5, new Vector2(0, 0));
 
         x = rayon * (float)Math.Cos(5 * arc);
@@ -113,7 +113,7 @@ public class Roue7
 
         Pivot p6 = new Pivot(w, 0.2f);
         p6.IsStatic = false;
-        p6.Position = p + new Vector2((float)x, (float)y);
+        p6.Position = p + new Vector2(x, y);
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p6, new Vector2(0, 0));
 
         // The seventh pivot is at 6 × arc; one more step would return to angle 0, so the circle is
@@ -123,7 +123,7 @@ public class Roue7
 
         Pivot p7 = new Pivot(w, 0.2f);
         p7.IsStatic = false;
-        p7.Position = p + new Vector2((float)x, (float)y);
+        p7.Position = p + new Vector2(x, y);
         FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(w, corps, p7, new Vector2(0, 0));
 
     }

@@ -113,7 +113,7 @@ public class Serpent
 	{
 		//Récupération du son du serpent
 		e = en;
-		g = e.RegisterGameObject((uint)1, "Serpent");
+		g = e.RegisterGameObject(1, "Serpent");
 		listenerSPT = new WwiseSharpListenerPosition();
 
 		centre = nbsegments / 2 - 1;
@@ -157,8 +157,8 @@ public class Serpent
 		// Création des Formes des Les Têtes 
 
 		Loader _loader = new Loader(contentManager, Vector2.Zero);
-		iteteD = new Tete(_world, _loader, "tete_droite", (e.RegisterGameObject((uint)3, "GOteteD")));
-		iteteG = new Tete(_world, _loader, "tete_gauche", (e.RegisterGameObject((uint)4, "GOteteG")));
+		iteteD = new Tete(_world, _loader, "tete_droite", e.RegisterGameObject(3, "GOteteD"));
+		iteteG = new Tete(_world, _loader, "tete_gauche", e.RegisterGameObject(4, "GOteteG"));
 
 		iteteD.SetId("iteteD");
 		iteteG.SetId("iteteG");
@@ -168,22 +168,22 @@ public class Serpent
 		iteteG.Position = new Vector2(-40, 0);
 		iteteD.Position = new Vector2(-8, 0);
 
-		// i relie la tête gauche au premier segment, j la tête droite au dernier
+		// lienTeteG relie la tête gauche au premier segment, lienTeteD la tête droite au dernier
 
-		List<Body> i = new List<Body>();
-		i.Add(iteteG.GetStruct());
-		i.Add(_softBodies[0]);
+		List<Body> lienTeteG = new List<Body>();
+		lienTeteG.Add(iteteG.GetStruct());
+		lienTeteG.Add(_softBodies[0]);
 
-		List<Body> j = new List<Body>();
-		j.Add(iteteD.GetStruct());
-		j.Add(_softBodies[_softBodies.Count - 1]);
+		List<Body> lienTeteD = new List<Body>();
+		lienTeteD.Add(iteteD.GetStruct());
+		lienTeteD.Add(_softBodies[_softBodies.Count - 1]);
 
 		//Avec les attachements entre les têtes
 
 		float d = hauteursegments * 3.0f / 2 - largeursegments;
 
-		PathManager.AttachBodiesWithRevoluteJoint(_world, i, new Vector2(0, -0.2f), new Vector2(d, 0), false, true);
-		PathManager.AttachBodiesWithRevoluteJoint(_world, j, new Vector2(0, 0.2f), new Vector2(d, 0), false, true);
+		PathManager.AttachBodiesWithRevoluteJoint(_world, lienTeteG, new Vector2(0, -0.2f), new Vector2(d, 0), false, true);
+		PathManager.AttachBodiesWithRevoluteJoint(_world, lienTeteD, new Vector2(0, 0.2f), new Vector2(d, 0), false, true);
 
 
 
@@ -202,13 +202,13 @@ public class Serpent
 			_origin = -centroid;
 		}
 
-		_softBodies[centre].OnCollision += Collision2;
-		iteteG.GetStruct().OnCollision += Collision2;
-		iteteD.GetStruct().OnCollision += Collision2;
+		_softBodies[centre].OnCollision += CollisionTetesCentre;
+		iteteG.GetStruct().OnCollision += CollisionTetesCentre;
+		iteteD.GetStruct().OnCollision += CollisionTetesCentre;
 
-		_softBodies[centre].OnSeparation += Separation2;
-		iteteG.GetStruct().OnSeparation += Separation2;
-		iteteD.GetStruct().OnSeparation += Separation2;
+		_softBodies[centre].OnSeparation += SeparationTetesCentre;
+		iteteG.GetStruct().OnSeparation += SeparationTetesCentre;
+		iteteD.GetStruct().OnSeparation += SeparationTetesCentre;
 
 
 		_loader.LoadAll();
@@ -370,8 +370,7 @@ public class Serpent
 
 	public void ImpulsionD(Vector2 v)
 	{
-		double angle;
-		angle = iteteD.Rotation;
+		double angle = iteteD.Rotation;
 
 		if (v == Vector2.Zero)
 		{
@@ -387,8 +386,7 @@ public class Serpent
 
 	public void ImpulsionG(Vector2 v)
 	{
-		double angle;
-		angle = iteteG.Rotation;
+		double angle = iteteG.Rotation;
 
 
 		if (v == Vector2.Zero)
@@ -505,7 +503,7 @@ public class Serpent
 		}
 	}
 
-	public bool Collision2(Fixture a, Fixture b, FarseerPhysics.Dynamics.Contacts.Contact c)
+	public bool CollisionTetesCentre(Fixture a, Fixture b, FarseerPhysics.Dynamics.Contacts.Contact c)
 	{
 		//Compteur des collisions sur les tetes
 		if (a.Body == iteteG.GetStruct() && !_softBodies.Contains(b.Body) && b.Body != iteteG.GetStruct() && b.Body != iteteD.GetStruct() && !(b.Body is Pivot))
@@ -536,7 +534,7 @@ public class Serpent
 		return true;
 	}
 
-	public void Separation2(Fixture a, Fixture b)
+	public void SeparationTetesCentre(Fixture a, Fixture b)
 	{
 		if (a.Body == iteteG.GetStruct() && !_softBodies.Contains(b.Body) && b.Body != iteteG.GetStruct() && b.Body != iteteD.GetStruct() && !(b.Body is Pivot))
 		{
@@ -639,9 +637,7 @@ public class Serpent
 	{
 		if (s == "iteteD")
 		{
-			Vector2 linearVelocity = iteteG.LinearVelocity;
-			
-			if (linearVelocity.Length() > 15)
+			if (iteteG.LinearVelocity.Length() > 15)
 			{
 				g.PostEvent("Play_Jeronimo");
 				jeronimoLaunched = true;
@@ -651,9 +647,7 @@ public class Serpent
 
 		if (s == "iteteG")
 		{
-			Vector2 linearVelocity = iteteD.LinearVelocity;
-
-			if (linearVelocity.Length() > 15)
+			if (iteteD.LinearVelocity.Length() > 15)
 			{
 				g.PostEvent("Play_Jeronimo");
 				jeronimoLaunched = true;

@@ -165,7 +165,7 @@ public class Tete
                     g.PostEvent("Play_BigAow");
                 }
             }
-            else if ((a.Body.LinearVelocity - b.Body.LinearVelocity).Length() >= 15)
+            else if (relative.Length() >= 15)
             {
                 g.SetSinglePosition(p);
                 if (this.id == "iteteG")

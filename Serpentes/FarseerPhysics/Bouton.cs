@@ -54,7 +54,7 @@ namespace FarseerPhysics
             // The cast makes this a reference comparison against the interned "test" literal,
             // which is the user data Totem gives its activator fixture; it runs on every new
             // contact, so each touch activates and plays again.
-            if (b.UserData == (object)"test")
+            if (b.UserData == "test")
             {
                 _plateformeActivable.Activate();
 

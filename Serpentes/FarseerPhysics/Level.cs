@@ -28,7 +28,7 @@ namespace FarseerPhysics
         private bool creditsDone = false;
         private Vector2 positionToLockCameraRelativeToCredits = new Vector2(0f, -3000f);
         private float zoomForCameraCredits = 0.5f;
-        private float unzoomForCameraCreditsPerSonced = 0.1f;
+        private float unzoomForCameraCreditsPerSecond = 0.1f;
         private float creditsMovePerSecond = -100f;
         private Vector2 creditsPosition;
         private GameObject credits;
@@ -274,7 +274,7 @@ namespace FarseerPhysics
                     {
                         if (_camera.Zoom > zoomForCameraCredits)
                         {
-                            _camera.Zoom = MathHelper.Clamp(_camera.Zoom - (float)(unzoomForCameraCreditsPerSonced * gametime.ElapsedGameTime.TotalSeconds), zoomForCameraCredits, _camera.Zoom);
+                            _camera.Zoom = MathHelper.Clamp(_camera.Zoom - (float)(unzoomForCameraCreditsPerSecond * gametime.ElapsedGameTime.TotalSeconds), zoomForCameraCredits, _camera.Zoom);
                         }
                         Vector2 newPosToCredits = credits.GetPositionCurrentFrame();
                         newPosToCredits.Y = newPosToCredits.Y + creditsMovePerSecond * (float)gametime.ElapsedGameTime.TotalSeconds;
@@ -440,11 +440,11 @@ namespace FarseerPhysics
                 if (Exiting) { return; }
                 if (initScrollSpeed)
                     _gameObjectManager.SetScrollSpeed(10 - layer, data.Layers[layer].ScrollSpeed);
-                for (int level = 0; level < data.Layers[layer].Items.Count; level++)
+                for (int item = 0; item < data.Layers[layer].Items.Count; item++)
                 {
                     if (Exiting) { return; }
                     int layerAct = layer;
-                    TextureItem itemTexture = (TextureItem)data.Layers[layerAct].Items[level];
+                    TextureItem itemTexture = (TextureItem)data.Layers[layerAct].Items[item];
 
                     itemTexture.Position += dataOffset;
                     string[] sub = itemTexture.texture_filename.Split(sep);
@@ -513,12 +513,12 @@ namespace FarseerPhysics
                         case "marqueur_cam_basdroite":
                             if (!minCam)
                             {
-                                _camera.MinPosition = new Vector2(itemTexture.Position.X*0.375f + 640, float.MinValue);
+                                _camera.MinPosition = new Vector2(itemTexture.Position.X*0.375f + HalfScreen.X, float.MinValue);
                                 minCam = true;
                             }
                             else if (!maxCam)
                             {
-                                _camera.MaxPosition = new Vector2(itemTexture.Position.X * 0.375f - 640, float.MaxValue);
+                                _camera.MaxPosition = new Vector2(itemTexture.Position.X * 0.375f - HalfScreen.X, float.MaxValue);
                                 maxCam = true;
                             }
                             else
@@ -549,7 +549,7 @@ namespace FarseerPhysics
                             {
                                 toDo.Enqueue(() =>
                                 {
-                                    global::Pivot p = new global::Pivot(_world, 0.25f);
+                                    Pivot p = new Pivot(_world, 0.25f);
                                     p.Position = ToSimUnits(itemTexture.Position);
                                 });
                                 break;

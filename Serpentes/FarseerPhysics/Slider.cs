@@ -77,7 +77,7 @@ namespace FarseerPhysics
             // "slider", and the head reports it is attached.
             if (_serpent.GetTeteG().GetCol() != null)
             {
-                if (_serpent.GetTeteG().GetCol().UserData == (object)"slider" && _serpent.GetTeteG().GetAttache() && _serpent.GetTeteG().GetCol() == p)
+                if (_serpent.GetTeteG().GetCol().UserData == "slider" && _serpent.GetTeteG().GetAttache() && _serpent.GetTeteG().GetCol() == p)
                 {
                     // Once per hold: advance the target one waypoint, start the slider sound and
                     // force the offset to be recaptured toward the new target.
@@ -95,7 +95,7 @@ namespace FarseerPhysics
             // target again.
             if (_serpent.GetTeteD().GetCol() != null)
             {
-                if (_serpent.GetTeteD().GetCol().UserData == (object)"slider" && _serpent.GetTeteD().GetAttache() && _serpent.GetTeteD().GetCol() == p)
+                if (_serpent.GetTeteD().GetCol().UserData == "slider" && _serpent.GetTeteD().GetAttache() && _serpent.GetTeteD().GetCol() == p)
                 {
                     if (!_iHooked)
                     {
@@ -346,8 +346,7 @@ namespace FarseerPhysics
         /// </summary>
         public void AddPosition(Vector2 position, float vitesse)
         {
-            Point point = new Point(position, vitesse);
-            _positionToReach.Add(point);
+            _positionToReach.Add(new Point(position, vitesse));
         }
 
         /// <summary>
@@ -406,7 +405,7 @@ namespace FarseerPhysics
         /// </summary>
         public void Separation(Fixture a, Fixture b)
         {
-            if (_iHooked && (b.Body.UserData == (object)"iteteG" || b.Body.UserData == (object)"iteteD"))
+            if (_iHooked && (b.Body.UserData == "iteteG" || b.Body.UserData == "iteteD"))
             {
                 PreviousPosition();
                 _iHooked = false;

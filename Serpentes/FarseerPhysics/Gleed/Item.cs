@@ -15,7 +15,7 @@ namespace FarseerPhysics.Gleed
     [XmlInclude(typeof(Item.CircleItem))]
     [XmlInclude(typeof(Item.PathItem))]
     [XmlInclude(typeof(TextureItem))]
-    public abstract class Item : object
+    public abstract class Item
     {
         /// <summary>
         /// Name and Visible are read from XML attributes; the other public fields are read from

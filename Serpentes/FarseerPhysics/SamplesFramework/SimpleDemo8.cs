@@ -122,8 +122,7 @@ namespace FarseerPhysics.SamplesFramework
             this.e = new WwiseSharpEngine();
             e.Init();
 
-            string wwisePath = "Wwise\\";
-            e.SetBasePath(wwisePath);
+            e.SetBasePath("Wwise\\");
             e.LoadBank("Init.bnk");
             e.LoadBank("Serpentes_SoundBank.bnk");
 
@@ -132,7 +131,6 @@ namespace FarseerPhysics.SamplesFramework
 
             GOenv = e.RegisterGameObject(2, "Environnement");
 
-            WwiseSharpListenerPosition listen = new WwiseSharpListenerPosition();
 
 
             GOenv.PostEvent("Music");
@@ -472,7 +470,7 @@ namespace FarseerPhysics.SamplesFramework
                                     spt.GetTeteD().SetOuverte(false);
                                 }
                                 spt.GetTeteD().AttachePivot();
-                                JointFactory.CreateRevoluteJoint(World, spt.GetTeteD().GetStruct(), (Body)spt.GetTeteD().GetCol(), new Vector2(0f, 0f));
+                                JointFactory.CreateRevoluteJoint(World, spt.GetTeteD().GetStruct(), spt.GetTeteD().GetCol(), new Vector2(0f, 0f));
                                 spt.GetTeteD().SetAttache(true);
                             }
                             else
@@ -540,7 +538,7 @@ namespace FarseerPhysics.SamplesFramework
                                     spt.GetTeteG().SetOuverte(false);
                                 }
                                 spt.GetTeteG().AttachePivot();
-                                JointFactory.CreateRevoluteJoint(World, spt.GetTeteG().GetStruct(), (Body)spt.GetTeteG().GetCol(), new Vector2(0f, 0f));
+                                JointFactory.CreateRevoluteJoint(World, spt.GetTeteG().GetStruct(), spt.GetTeteG().GetCol(), new Vector2(0f, 0f));
                                 spt.GetTeteG().SetAttache(true);
                             }
                             else
@@ -648,12 +646,12 @@ namespace FarseerPhysics.SamplesFramework
                     diffStickLengthR = Math.Abs(lastStickLengthR - currentStickLengthR);
 
                     float stickLength = StickDroit.Length() + StickGauche.Length();
-                    float stickVelocity = spt.GetTeteD().LinearVelocity.Length() + spt.GetTeteG().LinearVelocity.Length();
+                    float headsVelocity = spt.GetTeteD().LinearVelocity.Length() + spt.GetTeteG().LinearVelocity.Length();
                     collisionsSegPrevious = collisionsSeg;
                     collisionsSeg = spt.GetNbcolSeg();
                     float collisionChange = collisionsSeg - collisionsSegPrevious;
-                    float collisionStickRatio = spt.GetNbcolAutres() - 4;
-                    rtpcIntensity = Math.Min((collisionChange * 10 + stickLength * 20) * Math.Min(stickVelocity, 20), 100) * ((collisionStickRatio + 10) / 30);
+                    float otherContacts = spt.GetNbcolAutres() - 4;
+                    rtpcIntensity = Math.Min((collisionChange * 10 + stickLength * 20) * Math.Min(headsVelocity, 20), 100) * ((otherContacts + 10) / 30);
                     rtpcIntensity = Math.Min(rtpcIntensity, 100);
 
                     if (rtpcIntensitySmooth > rtpcIntensity)
