@@ -49,9 +49,9 @@ namespace WwiseSharp
                 langSpecificDirName = langSpecificDirName + "/";
             }
 
-            IntPtr unmangedLangSpecificDirName = Marshal.StringToHGlobalUni(langSpecificDirName);
-            WwiseWrapper.WwiseEngineNativeWrapper.WwiseEngineSetLanguageSpecificDir(akengine, (char*)unmangedLangSpecificDirName);
-            Marshal.FreeHGlobal(unmangedLangSpecificDirName);
+            IntPtr unmanagedLangSpecificDirName = Marshal.StringToHGlobalUni(langSpecificDirName);
+            WwiseWrapper.WwiseEngineNativeWrapper.WwiseEngineSetLanguageSpecificDir(akengine, (char*)unmanagedLangSpecificDirName);
+            Marshal.FreeHGlobal(unmanagedLangSpecificDirName);
         }
 
         /**

@@ -18,8 +18,8 @@ namespace FarseerPhysics
         private TextureCache[] _texture;
 
         private int _currentTexture;
-        private float _timeAnimation;
-        private float _timeCurrentAnimation;
+        private float _timePerFrame;
+        private float _timeInFrame;
 
         private int _textureCount;
 
@@ -35,7 +35,7 @@ namespace FarseerPhysics
         {
             _currentTexture = 0;
             _textureCount = 0;
-            _timeAnimation = 0.5f;
+            _timePerFrame = 0.5f;
         }
 
         public void Initialize(string nameAnimation, Loader loader, float timeAnimation, bool islooped, Vector2 position)
@@ -81,8 +81,7 @@ namespace FarseerPhysics
                 // with no dot.
                 string[] split = s.Split('\\', '/', '.');
 
-                string pathToAdd = split[1] + "\\" + split[2] + "\\" + split[3];
-                toLoad[i] = pathToAdd;
+                toLoad[i] = split[1] + "\\" + split[2] + "\\" + split[3];
 
                 i++;
             }
@@ -90,7 +89,7 @@ namespace FarseerPhysics
             _texture = new TextureCache[toLoad.Length];
             _textureCount = toLoad.Length;
             // Seconds per frame: a total of 1.2 over 6 frames gives 0.2.
-            _timeAnimation = timeAnimation / _textureCount;
+            _timePerFrame = timeAnimation / _textureCount;
              // Only the first frame carries the body, so the body is built from that frame's size.
              // The folder must hold at least one file.
              _texture[0] = loader.GetCache(toLoad[0],position,bodyToCreate);
@@ -107,9 +106,9 @@ namespace FarseerPhysics
             // yet.
             if (_canPlay && _texture[_texture.Length-1].IsLoaded)
             {
-                _timeCurrentAnimation += (float)gametime.ElapsedGameTime.TotalSeconds;
+                _timeInFrame += (float)gametime.ElapsedGameTime.TotalSeconds;
 
-                if (_timeCurrentAnimation > _timeAnimation)
+                if (_timeInFrame > _timePerFrame)
                 {
                     if (_isLooped)
                     {
@@ -130,7 +129,7 @@ namespace FarseerPhysics
                         }
                     }
                     // Resetting to zero drops any time left past the frame boundary.
-                    _timeCurrentAnimation = 0;
+                    _timeInFrame = 0;
                 }
             }
         }
@@ -156,7 +155,7 @@ namespace FarseerPhysics
         {
             Texture2D texture = this.GetTexture();
             Rectangle rect = texture.Bounds;
-            return new Vector2(rect.Center.X, (float)texture.Bounds.Center.Y);
+            return new Vector2(rect.Center.X, rect.Center.Y);
         }
 
         /// <summary>

@@ -61,10 +61,10 @@ namespace FarseerPhysics
             {
                 _animationTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-                if (_animationTime < 10.0000f)
+                if (_animationTime < 10f)
                 {
                     // The camera zooms out by 1/20 per second, which is 0.5 over the first 10 s.
-                    camera.Zoom -= (float)gameTime.ElapsedGameTime.TotalSeconds* ((float)1/20);
+                    camera.Zoom -= (float)gameTime.ElapsedGameTime.TotalSeconds* (1f / 20);
                     // The pan is (1.7, -1.0) per second of elapsed time, about (17, -10) in total
                     // over the 10 s.
                     camera.MoveCamera(new Vector2((float)gameTime.ElapsedGameTime.TotalSeconds * 1.7f, -(float)gameTime.ElapsedGameTime.TotalSeconds * 1.0f));

@@ -18,7 +18,7 @@ namespace FarseerPhysics
 {
     class Collectible : Body
     {
-        private GameObjectManager _gameOjectManager;
+        private GameObjectManager _gameObjectManager;
         private int _layer;
         private GameObject _gameObject;
         /// <summary>
@@ -28,9 +28,9 @@ namespace FarseerPhysics
         /// <summary>
         /// The Wwise game object on which the pickup sound is posted.
         /// </summary>
-        private WwiseSharp.WwiseSharpGameObject _g;
+        private WwiseSharpGameObject _g;
 
-        public Collectible(World world, float width, float height, float density, GameObjectManager gameOjectManager, int layer, GameObject gameObject, Serpent s, 
+        public Collectible(World world, float width, float height, float density, GameObjectManager gameObjectManager, int layer, GameObject gameObject, Serpent s, 
                             WwiseSharpGameObject go)
             : base(world)
         {
@@ -48,7 +48,7 @@ namespace FarseerPhysics
             _g = go;
             _layer = layer;
             _gameObject = gameObject;
-            _gameOjectManager = gameOjectManager;
+            _gameObjectManager = gameObjectManager;
 
             // Collision event handler
             this.OnCollision += Collision;   
@@ -69,7 +69,7 @@ namespace FarseerPhysics
                 spt.GetTeteG().Score += 1;
 				// The visual is removed from the manager, using the layer stored at construction,
 				// before the body is disposed; the other contacts of the same step are then ignored.
-				_gameOjectManager.RemoveGameObject(_gameObject, _layer);
+				_gameObjectManager.RemoveGameObject(_gameObject, _layer);
 				base.Dispose();
 				this.OnCollision -= Collision;
 			}
@@ -78,7 +78,7 @@ namespace FarseerPhysics
                                         //distroy the collectible
                 _g.PostEvent("Play_Collectible");
                 spt.GetTeteD().Score += 1;
-				_gameOjectManager.RemoveGameObject(_gameObject, _layer);
+				_gameObjectManager.RemoveGameObject(_gameObject, _layer);
 				base.Dispose();
 				this.OnCollision -= Collision;
 			}

@@ -49,7 +49,7 @@ namespace FarseerPhysics
         /// <summary>
         /// Convex pieces of the traced outline, already centred and scaled for the simulation.
         /// </summary>
-        private List<Vertices> polygonBody;
+        private List<Vertices> bodyPolygons;
 
 
         /// <summary>
@@ -141,14 +141,14 @@ namespace FarseerPhysics
 
             // The outline may be concave, so it is split into convex pieces, each becoming one
             // fixture of the compound body.
-            polygonBody = FarseerPhysics.Common.Decomposition.BayazitDecomposer.ConvexPartition(textureVertices);
+            bodyPolygons = FarseerPhysics.Common.Decomposition.BayazitDecomposer.ConvexPartition(textureVertices);
 
             //scale the vertices from graphics space to sim space
-            Vector2 vertScale = new Vector2(1f * _Scale.X / 64, 1f * _Scale.Y / 64);
+            Vector2 vertScale = new Vector2(_Scale.X / 64, _Scale.Y / 64);
 
             // Each piece is scaled by the object scale divided by 64. A scale of (128, 64) gives
             // (2, 1), so a vertex at (10, 10) moves to (20, 10).
-            foreach (Vertices vertices in polygonBody)
+            foreach (Vertices vertices in bodyPolygons)
             {
                 vertices.Scale(ref vertScale);
             }
@@ -159,10 +159,8 @@ namespace FarseerPhysics
 
         private void CreateBodyInWorld()
         {
-            Body polygonBody;
-
             // Builds one fixture per convex piece, all at the TextureItem's density.
-            polygonBody = BodyFactory.CreateCompoundPolygon(world, this.polygonBody, textureItem.Density);
+            Body polygonBody = BodyFactory.CreateCompoundPolygon(world, bodyPolygons, textureItem.Density);
 
             // Set body type and transform
             if (textureItem.isStatic)

@@ -117,8 +117,7 @@ namespace FarseerPhysics
         /// <param name="position"></param>
         public void AddMarqueurInterface(Vector2 position)
         {
-            Interface inter = new Interface(((Animation)(_animationInterface[_indexAnimation])), position);
-            _marqueurInterface.Add(inter);
+            _marqueurInterface.Add(new Interface((Animation)_animationInterface[_indexAnimation], position));
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace FarseerPhysics
             _fixe.Position = new Vector2(_corps.Position.X - (width/2), _corps.Position.Y);
             // The anchor is given in the platform's local frame, so (-width/2, 0) places the hinge
             // at its left edge, matching the anchor body.
-            var axlejoint = JointFactory.CreateRevoluteJoint(world, _fixe, _corps, new Vector2(-(width / 2),0 ));
+            JointFactory.CreateRevoluteJoint(world, _fixe, _corps, new Vector2(-(width / 2),0 ));
         }
 
         /// <summary>

@@ -62,8 +62,8 @@ namespace FarseerPhysics
             FarseerPhysics.Factories.JointFactory.CreateRevoluteJoint(world, corps, pRight, new Vector2(0, 0));
 
             //weight for the game rules
-            pLeft.UserData = (((corps.Mass + pLeft.Mass) + pRight.Mass));
-            pRight.UserData = (((corps.Mass + pLeft.Mass) + pRight.Mass));
+            pLeft.UserData = corps.Mass + pLeft.Mass + pRight.Mass;
+            pRight.UserData = corps.Mass + pLeft.Mass + pRight.Mass;
         }
         /// <summary>
         /// Retrun the body of the tirable
