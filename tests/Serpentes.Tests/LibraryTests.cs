@@ -15,7 +15,7 @@ namespace Serpentes.Tests;
 public class LibraryTests(GameFixture game)
 {
     [Fact]
-    public void J20_WwiseSharpTalksToTheEngine()
+    public void WwiseSharpTalksToTheEngine()
     {
         using var engine = new WwiseSharpEngine();
         WwiseEngineRecord record = WwiseEngineNativeWrapper.Engines[^1];
@@ -54,7 +54,7 @@ public class LibraryTests(GameFixture game)
     }
 
     [Fact]
-    public void J21_LineBatchDrawsLinesEdgesAndLoops()
+    public void LineBatchDrawsLinesEdgesAndLoops()
     {
         Color[] pixels = game.Do(() =>
         {
