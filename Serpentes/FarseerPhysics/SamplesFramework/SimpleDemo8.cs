@@ -132,7 +132,6 @@ namespace FarseerPhysics.SamplesFramework
             GOenv = e.RegisterGameObject(2, "Environnement");
 
 
-
             GOenv.PostEvent("Music");
             GOenv.PostEvent("Ambience");
             spt.GetGOspt().PostEvent("Play_SqueakRockLight");
